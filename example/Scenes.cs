@@ -76,6 +76,7 @@ public static class Scenes
         ToastManager toast = Add<ToastManager>("Toast", cv);
         GameController controller = New("GameController", typeof(GameController), typeof(MusicController)).GetComponent<GameController>();
         controller.tilePrefab = Prefab("tilePrefab", typeof(SpriteRenderer), typeof(ColorConfig));
+        controller.tileContainer = Obj("tileContainer", m.gameUIContainer).transform;
 
         GameObject root = New("GameStatic", typeof(GameStatic), typeof(AdsPopup), typeof(MyIAPManager),
             typeof(BGMusicController), typeof(AdsManager), typeof(GameSounds), typeof(SongDiscAvatar));

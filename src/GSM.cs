@@ -271,7 +271,7 @@ public class GSM : MonoBehaviour
             }
         }
 
-        uploadUser = user;
+        uploadUser = new GSRequestData(user.BaseData);
 
         if(result.BaseData.Count>0){
             return result;

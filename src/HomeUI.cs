@@ -58,7 +58,7 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
             // rather than shown twice.
             while (randomedNewSong.Count < 3)
             {
-                int randomIndex = UnityEngine.Random.Range(0, listNewSongs.Length - 1);
+                int randomIndex = UnityEngine.Random.Range(0, listNewSongs.Length);
                 if (!randomedNewSong.Contains(listNewSongs[randomIndex]))
                 {
                     randomedNewSong.Add(listNewSongs[randomIndex]);
@@ -218,7 +218,7 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
         List<Song> listSong = GameStatic.ins.getListSongLocked();
         listSongNormal.Clear();
         while (listSongNormal.Count < NUMBER_NORMAL_SONG && listSong.Count > 0) {
-            int randomIndex = UnityEngine.Random.Range(0, listSong.Count - 1);
+            int randomIndex = UnityEngine.Random.Range(0, listSong.Count);
             listSongNormal.Add(listSong[randomIndex]);
             // Removing the picked entry prevents the same song from being drawn twice.
             listSong.RemoveAt(randomIndex);
@@ -227,7 +227,7 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
         if (listSongNormal.Count < NUMBER_NORMAL_SONG) {
             List<Song> listSongUnlocked = GameStatic.ins.getListSongUnLocked();
             while (listSongNormal.Count < NUMBER_NORMAL_SONG && listSongUnlocked.Count > 0) {
-                int randomIndex = UnityEngine.Random.Range(0, listSongUnlocked.Count - 1);
+                int randomIndex = UnityEngine.Random.Range(0, listSongUnlocked.Count);
                 listSongNormal.Add(listSongUnlocked[randomIndex]);
                 listSongUnlocked.RemoveAt(randomIndex);
             }

@@ -296,6 +296,8 @@ public class MainUI : MonoBehaviour
         GameStatic.ins.gameController.loadOldGame();
         GameStatic.ins.currentScreen = GameStatic.GAME_SCREEN.GAME_SCREEN;
         GameStatic.ins.isFirstTime = false;
+        gameUIContainer.SetActive(true);
+        playerCoinUI.SetActive(false);
     }
 
     public static void openStore()
