@@ -150,7 +150,8 @@ namespace GameSparks.Core
                     list.Add(new JsonObject { ["_id"] = p.Key, ["song_name"] = (string)(song?["song_name"] ?? level?["song_name"]) ?? "",
                         ["singer_name"] = (string)(song?["singer_name"] ?? level?["singer"]) ?? "" });
                 }
-                o["result"] = true;
+                // A week without plays has no chart: the request fails.
+                o["result"] = list.Count > 0;
                 o["list_song"] = new JsonObject { ["list_songs"] = list, ["start_time"] = weekStart(), ["end_time"] = weekStart() + 7 * 86400000L };
             }
             if (on("update_high_score"))
