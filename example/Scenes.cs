@@ -19,11 +19,17 @@ public static class Scenes
 
     public static void MainScene()
     {
+        // GameStatic comes first: its Start finishes the login before the screens' Start read what it stored.
+        GameObject root = New("GameStatic", typeof(GameStatic), typeof(AdsPopup), typeof(MyIAPManager),
+            typeof(BGMusicController), typeof(AdsManager), typeof(GameSounds), typeof(SongDiscAvatar));
         Canvas canvas = Add<Canvas>("Canvas", null);
-        GameObject cv = canvas.gameObject, ui = Obj("MainUI", cv), menu = Obj("mainMenu", ui);
-        // The lists come before MainUI so their Start runs first, as the scene's order would have it.
+        // The lists are made before MainUI so their Start runs first (Start goes in object order), as
+        // the scene's order would have it; the menu is put under MainUI after.
+        GameObject cv = canvas.gameObject, menu = Obj("mainMenu", null);
         HomeUI home = Add<HomeUI>("homeUI", Obj("homeView", menu));
         ListSongController list = Add<ListSongController>("listSongController", Obj("allSongView", menu));
+        GameObject ui = Obj("MainUI", cv);
+        menu.transform.SetParent(ui.transform, false);
         Under(list, "searchComponent", "searchInputField", "toggleSearchSong", "toggleSearchSinger");
         Fill(home);
         Fill(list);
@@ -78,8 +84,6 @@ public static class Scenes
         controller.tilePrefab = Prefab("tilePrefab", typeof(SpriteRenderer), typeof(ColorConfig));
         controller.tileContainer = Obj("tileContainer", m.gameUIContainer).transform;
 
-        GameObject root = New("GameStatic", typeof(GameStatic), typeof(AdsPopup), typeof(MyIAPManager),
-            typeof(BGMusicController), typeof(AdsManager), typeof(GameSounds), typeof(SongDiscAvatar));
         GameStatic gs = root.GetComponent<GameStatic>();
         gs.songData = Resources.Load<SongData>("SongData");
         gs.mainUI = m;

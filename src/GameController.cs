@@ -44,6 +44,7 @@ public class GameController : MonoBehaviour
         started = false;
         ended = false;
         speed = musicController.levelData.speed;
+        GameStatic.ins.mainUI.updateSpeedInfo(speed);
         placeTiles();
         gameState = GAME_STATE.READY;
     }
@@ -111,6 +112,9 @@ public class GameController : MonoBehaviour
             : score >= n * GameConfig.NUMBER_NOTE_STAR_2_RATIO ? 2
             : score >= n * GameConfig.NUMBER_NOTE_STAR_1_RATIO ? 1 : 0;
         LevelData level = musicController.levelData;
+        // A finished song has nothing left to revive: its results show at once.
+        if (next >= n)
+            GameStatic.ins.numberRevival = GameConfig.NUMBER_REVIVAL_TIME;
         GameStatic.ins.mainUI.showGameOver(level.songName, score, stars, level.songID, speed);
     }
 

@@ -80,7 +80,8 @@ namespace DG.Tweening
         internal override void Goto(float t)
         {
             foreach (var it in items)
-                if (t >= it.Key) it.Value.Goto(Math.Min(t - it.Key, it.Value.duration));
+                // Past an item's end it gets exactly its end (t - Key can round to just below it).
+                if (t >= it.Key) it.Value.Goto(t >= it.Key + it.Value.duration ? it.Value.duration : t - it.Key);
         }
 
         internal override bool TargetGone => items.Exists(i => i.Value.TargetGone);
