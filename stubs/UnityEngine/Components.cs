@@ -48,7 +48,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool mute, loop;
-        public float volume = 1;
         public bool isPlaying;
         public string lastPlayed;                           // name of the clip last played
         public List<string> played = new List<string>();    // every clip name played, in order

@@ -35,11 +35,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) => Engine.pendingScene = sceneName;
@@ -49,7 +44,5 @@ namespace UnityEngine.SceneManagement
             Engine.asyncScene = sceneName;
             return Engine.asyncOp = new AsyncOperation();
         }
-
-        public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
     }
 }

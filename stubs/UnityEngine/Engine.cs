@@ -22,7 +22,7 @@ namespace UnityEngine
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<KeyValuePair<Object, double>> delayed = new List<KeyValuePair<Object, double>>();
-        internal static string activeScene = "", pendingScene, asyncScene;
+        internal static string pendingScene, asyncScene;
         internal static AsyncOperation asyncOp;
         internal static bool building;
         internal static int frameCount;
@@ -102,14 +102,14 @@ namespace UnityEngine
             }
             foreach (var go in Roots())
                 if (!go.dontDestroy) Object.Destroy(go);
-            activeScene = name;
             building = true;
             try { build(); }
             finally { building = false; }
             foreach (var go in objects.ToArray()) Refresh(go);
         }
 
-        // A fresh launch in this process (see design.md).
+        // A fresh launch in this process: every object gone, the static fields of the Game and Stubs
+        // assemblies back to their first values, settings and PlayerPrefs read again.
         public static void Reset()
         {
             if (snapshot == null) TakeSnapshot();
@@ -124,7 +124,6 @@ namespace UnityEngine
             scenes.Clear();
             pendingScene = asyncScene = null;
             asyncOp = null;
-            activeScene = "";
             frameCount = 0;
             time = unscaledTime = 0;
             foreach (var kv in snapshot)

@@ -255,24 +255,6 @@ namespace UnityEngine
             Engine.Step(c);
             return c;
         }
-
-        public void StopAllCoroutines()
-        {
-            foreach (var c in Engine.coroutines)
-                if (ReferenceEquals(c.owner, this)) c.done = true;
-        }
-
-        public void Invoke(string methodName, float time) => StartCoroutine(InvokeLater(methodName, time));
-
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            for (var k = GetType(); k != typeof(MonoBehaviour); k = k.BaseType)
-            {
-                var m = k.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-                if (m != null) { m.Invoke(this, null); yield break; }
-            }
-        }
     }
 
     public class Transform : Component
@@ -299,7 +281,6 @@ namespace UnityEngine
             get => parentT == null ? localRotation : parentT.rotation * localRotation;
             set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         static Vector3 Div(Vector3 a, Vector3 b) =>
             new Vector3(b.x == 0 ? a.x : a.x / b.x, b.y == 0 ? a.y : a.y / b.y, b.z == 0 ? a.z : a.z / b.z);

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine's platform services: Application, Debug (both write to Engine.Log),
 // PlayerPrefs (a JSON file in the persistent folder), SystemInfo, Social (a sign-in stand-in),
 // Resources/TextAsset/ScriptableObject (assets read from Resources/ beside the program), WWW (local
-// files only). Settings: TILES_DATA_DIR, TILES_DEVICE_ID (see design.md).
+// files only). Settings: TILES_DATA_DIR, TILES_DEVICE_ID (see README).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -43,7 +42,6 @@ namespace UnityEngine
         public static void Log(object message) => Engine.Log.Add(message == null ? "Null" : message.ToString());
         public static void LogWarning(object message) => Log(message);
         public static void LogError(object message) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogException(Exception e) => Log(e.ToString());
     }
 
@@ -67,9 +65,7 @@ namespace UnityEngine
                 if (!File.Exists(FilePath)) return prefs;
                 using var doc = JsonDocument.Parse(File.ReadAllText(FilePath));
                 foreach (var p in doc.RootElement.EnumerateObject())
-                    prefs[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString()
-                        : p.Value.GetRawText().IndexOfAny(new[] { '.', 'e', 'E' }) < 0 && p.Value.TryGetInt32(out int i) ? i
-                        : (object)p.Value.GetSingle();
+                    prefs[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetInt32();
                 return prefs;
             }
         }
@@ -81,10 +77,8 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static int GetInt(string key, int defaultValue = 0) => P.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => P.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => P.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => P.ContainsKey(key);
 
@@ -94,28 +88,7 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteAll()
-        {
-            P.Clear();
-            Save();
-        }
-
-        public static void Save()
-        {
-            var sb = new StringBuilder("{");
-            foreach (var kv in P)
-            {
-                sb.Append(sb.Length > 1 ? ",\n  " : "\n  ").Append(JsonSerializer.Serialize(kv.Key, plain)).Append(": ");
-                if (kv.Value is string s) sb.Append(JsonSerializer.Serialize(s, plain));
-                else if (kv.Value is float f)
-                {
-                    var t = float.IsFinite(f) ? f.ToString("R", CultureInfo.InvariantCulture) : "0";
-                    sb.Append(t.IndexOfAny(new[] { '.', 'E' }) < 0 ? t + ".0" : t);
-                }
-                else sb.Append(kv.Value);
-            }
-            File.WriteAllText(FilePath, sb.Append("\n}\n").ToString());
-        }
+        public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(P, plain));
     }
 
     public static class SystemInfo
@@ -203,7 +176,7 @@ namespace UnityEngine
     }
 
     // Loads file:// urls and local paths at once; any other url fails with an error.
-    public class WWW : IDisposable
+    public class WWW
     {
         public string url, text = "", error;
         public byte[] bytes = new byte[0];
@@ -221,8 +194,6 @@ namespace UnityEngine
             }
             catch (Exception e) { error = e.Message; }
         }
-
-        public void Dispose() { }
     }
 }
 

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         internal List<Delegate> calls = new List<Delegate>();
-        public void RemoveAllListeners() => calls.Clear();
 
         // Copies get their own listener list (see Object.Instantiate).
         internal UnityEventBase Copy()
@@ -61,13 +60,6 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         public float fillAmount = 1;
-    }
-
-    public class Button : MonoBehaviour
-    {
-        public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
-        public bool interactable = true;
     }
 
     // Setting a widget's value (Slider.value, clamped; InputField.text; Toggle.isOn) does not call
