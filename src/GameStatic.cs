@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using SimpleJSON;
 using UnityEngine;
 
@@ -217,10 +216,10 @@ public class GameStatic : MonoBehaviour
         return info == null ? null : new Song(songID, info["song_name"], info["singer_name"], isSongUnlock(songID));
     }
 
+    // A level downloaded or shipped: LevelData finds its notes.
     public bool hasSongData(string songID)
     {
-        return File.Exists(Path.Combine(Application.persistentDataPath, "Level", songID + ".json"))
-            || Resources.Load<TextAsset>("Level/" + songID) != null;
+        return new LevelData(songID).notes.Length > 0;
     }
 
     public JSONClass getSongInfo(string songID)
