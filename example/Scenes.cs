@@ -92,6 +92,8 @@ public static class Scenes
         gs.tutorial = tutorial;
         gs.mainCanvas = canvas;
         root.GetComponent<SongDiscAvatar>().listId = new[] { "michael-jackson", "adele" };
+        // The menu tune's notes go through the sound effects' source, so the sound setting mutes them.
+        root.GetComponent<BGMusicController>().source = root.GetComponent<GameSounds>().soundSource = Add<AudioSource>("soundSource", root);
         foreach (Component c in new Component[] { rate, banned, update, tutorial, store, toast, controller }.Concat(root.GetComponents<Component>()))
             Fill(c);
 

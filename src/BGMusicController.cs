@@ -9,8 +9,6 @@ public class BGMusicController : MonoBehaviour
 
     public void playNextNote()
     {
-        if (notes == null || notes.Length == 0)
-            return;
         source.PlayOneShot(notes[current]);
         current = (current + 1) % notes.Length;
     }
