@@ -31,8 +31,6 @@ namespace DG.Tweening
             Goto((float)(elapsed - loop * duration));
             return false;
         }
-
-        public void Kill() => killed = true;
     }
 
     // Takes its start value the first time it runs, then applies progress 0..1.
@@ -100,17 +98,11 @@ namespace DG.Tweening
         }
 
         // Kills the tweens with this id or this target.
-        public static int Kill(object targetOrId, bool complete = false)
+        public static void Kill(object targetOrId)
         {
-            int n = 0;
             foreach (var t in active)
-                if (targetOrId != null && !t.killed && (targetOrId.Equals(t.id) || ReferenceEquals(targetOrId, t.target)))
-                {
-                    if (complete) t.Goto(t.duration);
+                if (targetOrId != null && (targetOrId.Equals(t.id) || ReferenceEquals(targetOrId, t.target)))
                     t.killed = true;
-                    n++;
-                }
-            return n;
         }
 
         // Called by Engine.Frame.

@@ -18,7 +18,6 @@ namespace EnhancedUI.EnhancedScroller
     public class EnhancedScrollerCellView : MonoBehaviour
     {
         public int dataIndex;
-        public int cellIndex;
     }
 
     public class EnhancedScroller : MonoBehaviour
@@ -176,7 +175,6 @@ namespace EnhancedUI.EnhancedScroller
                 EnhancedScrollerCellView view = Delegate.GetCellView(this, i, i);
                 if (view == null) continue;
                 view.dataIndex = i;
-                view.cellIndex = i;
                 view.name = i.ToString();
                 view.transform.localPosition = new Vector3(0, -offsets[i], 0);
                 shown.Add(view);

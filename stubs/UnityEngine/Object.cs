@@ -40,13 +40,10 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original, Transform parent = null, bool instantiateInWorldSpace = false) where T : Object =>
-            (T)Clone(original, parent, instantiateInWorldSpace, null, default);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object =>
-            (T)Clone(original, parent, true, position, rotation);
+            (T)Clone(original, parent, instantiateInWorldSpace);
 
         // Deep copy of original's whole hierarchy; references into it are pointed at the copies.
-        static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion rot)
+        static Object Clone(Object original, Transform parent, bool worldStays)
         {
             var rootGo = original as GameObject ?? (original as Component)?.gameObject;
             if (rootGo == null) return (Object)original.MemberwiseClone();
@@ -71,11 +68,6 @@ namespace UnityEngine
             root.name = rootGo.name + "(Clone)";
             root.transform.parentT = null;
             root.transform.Link(parent, worldStays);
-            if (pos != null)
-            {
-                root.transform.position = pos.Value;
-                root.transform.rotation = rot;
-            }
             Engine.RefreshTree(root);
             return (Object)map[original];
         }
@@ -119,23 +111,6 @@ namespace UnityEngine
             var r = new List<T>();
             foreach (var c in comps)
                 if (c is T t) r.Add(t);
-            return r.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            var r = GetComponentsInChildren<T>(includeInactive);
-            return r.Length > 0 ? r[0] : default;
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var gos = new List<GameObject>();
-            Collect(gos, includeInactive);
-            var r = new List<T>();
-            foreach (var g in gos)
-                foreach (var c in g.comps)
-                    if (c is T t) r.Add(t);
             return r.ToArray();
         }
 
@@ -203,8 +178,6 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
 
         internal void Kill()
         {
