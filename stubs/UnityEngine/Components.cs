@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine's sprite, particle, animation, audio and canvas components. Nothing
 // is drawn or heard (no audio device): they keep the values set and record what was played.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Sprite : Object { }
@@ -18,7 +16,6 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public MainModule main => new MainModule(this);
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
 
         public struct MainModule
         {
@@ -48,25 +45,10 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool mute, loop;
-        public bool isPlaying;
-        public string lastPlayed;                           // name of the clip last played
-        public List<string> played = new List<string>();    // every clip name played, in order
+        public string lastPlayed;    // name of the clip last played
 
-        public void Play()
-        {
-            isPlaying = clip != null;
-            Record(clip);
-        }
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1) => Record(oneShot);
-        public void Stop() => isPlaying = false;
-
-        void Record(AudioClip c)
-        {
-            if (c == null) return;
-            lastPlayed = c.name;
-            played.Add(c.name);
-        }
+        public void Play() => lastPlayed = clip?.name;
+        public void PlayOneShot(AudioClip oneShot) => lastPlayed = oneShot?.name;
     }
 
     public class Canvas : Behaviour { }
