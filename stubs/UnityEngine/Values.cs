@@ -75,33 +75,6 @@ namespace UnityEngine
         }
         public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                float sx = Math.Clamp(2 * (w * x - y * z), -1f, 1f);
-                float ex = MathF.Asin(sx), ey, ez;
-                if (MathF.Abs(sx) < 0.9999f)
-                {
-                    ey = MathF.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
-                    ez = MathF.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
-                }
-                else
-                {
-                    ey = MathF.Atan2(2 * (x * z - w * y) * -1, 1 - 2 * (y * y + z * z));
-                    ez = 0;
-                }
-                return new Vector3(Deg(ex), Deg(ey), Deg(ez));
-            }
-        }
-
-        static float Deg(float rad)
-        {
-            float d = rad * 180 / MathF.PI % 360;
-            if (d < 0) d += 360;
-            return d > 359.999f ? 0 : d;
-        }
-
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
