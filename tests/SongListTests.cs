@@ -78,14 +78,15 @@ public class SongListTests
     [Fact]
     public void PlayStartsALocalLevelDownloadsOthersAndToastsAFailedDownload()
     {
-        Play p = new Play();
+        Play p = new Play(d => d["levels"].AsObject().Remove("billie-eilish_bad-guy"));
         p.Returning();
         string s = Go(p, All, Row + "1 Play");
         Has(s, "nameSongBottom: Song: We Are The World", "tileContainer/Tile0: tile");
         Assert.DoesNotContain("Downloading", s);
-        s = Go(p, M + " showMainMenu", F + "hello", "wait 1.1", Row + "0 unlockByCoin", Row + "0 Play", "wait 1");
-        Has(s, "Downloading song...", "nameSongBottom: Song: Hello", "tileContainer/Tile0: tile");
-        s = Go(p, M + " showMainMenu", F + "someone like", "wait 1.1", Row + "0 unlockByCoin", Row + "0 Play", "wait 1");
+        string end = "set " + L + "/verticalSlider 0"; // the server's new songs end the list
+        s = Go(p, M + " showMainMenu", "wait 1.5", end, Row + "477 unlockByCoin", Row + "477 Play", "wait 1");
+        Has(s, "Downloading song...", "nameSongBottom: Song: New Rules", "tileContainer/Tile0: tile");
+        s = Go(p, M + " showMainMenu", "wait 1.5", end, Row + "478 unlockByCoin", Row + "478 Play", "wait 1");
         Has(s, "Toast: Download fail, please check your network and try again!");
         Assert.DoesNotContain("nameSongBottom", s);
     }
@@ -100,6 +101,7 @@ public class SongListTests
         Has(s, "playerCoinText: 0", "Toast: Not enough coin to unlock this song!", Row + "7/objLock/indexTxtLock: 7",
             Row + "7/unlockButton/numAdsRemainText: x1");
         Assert.DoesNotContain(Row + "7/unlockByCoinButton", s);
+        Has(Go(p, M + " playUnlockSong"), "nameSongBottom: Song: Earth Song", "tileContainer/Tile0: tile");
         Has(p.Launch().Show(), "playerCoinText: 0");
     }
 
