@@ -22,6 +22,7 @@ public class GameController : MonoBehaviour
     private float progress;
     private bool started;
     private bool ended;
+    private bool preview;
 
     public void initGame(string songID)
     {
@@ -43,14 +44,19 @@ public class GameController : MonoBehaviour
         progress = 0;
         started = false;
         ended = false;
+        preview = false;
+        // A doubled preview (MainUI.increaseSpeed) ends here: each run starts at normal time.
+        Time.timeScale = 1;
         speed = musicController.levelData.speed;
         GameStatic.ins.mainUI.updateSpeedInfo(speed);
         placeTiles();
         gameState = GAME_STATE.READY;
     }
 
-    public void startGame(float speed)
+    // A preview plays itself at this speed: it scores nothing and can't be lost.
+    public void startGame(float speed, bool preview = false)
     {
+        this.preview = preview;
         this.speed = speed;
         started = true;
         gameState = GAME_STATE.PLAYING;
@@ -62,6 +68,9 @@ public class GameController : MonoBehaviour
         if (gameState != GAME_STATE.PLAYING)
             return;
         progress += speed / 10 * Time.deltaTime;
+        // A preview taps each tile itself as it reaches the bottom row; after the last one it stops.
+        while (preview && next < notes.Length && next <= progress)
+            next++;
         placeTiles();
         if (next < notes.Length && next - progress < -1)
             gameOver();
@@ -81,7 +90,7 @@ public class GameController : MonoBehaviour
 
     public void tap(int column)
     {
-        if ((gameState != GAME_STATE.READY && gameState != GAME_STATE.PLAYING) || next >= notes.Length)
+        if ((gameState != GAME_STATE.READY && gameState != GAME_STATE.PLAYING) || next >= notes.Length || preview)
             return;
         if (notes[next] != column)
         {

@@ -281,7 +281,7 @@ public class MainUI : MonoBehaviour
 
     public void loadNewGameForPreviewMode(string songID) {
         loadNewGame(songID, true);
-        GameStatic.ins.gameController.startGame(99);
+        GameStatic.ins.gameController.startGame(99, true);
         gameUIContainer.SetActive(true);
         previewSettingSpeed.SetActive(true);
         // Overwrites the "0" written by loadNewGame.

@@ -26,13 +26,20 @@ public class RunTests
     }
 
     [Fact]
-    public void PreviewStartsARunMarkedPreview()
+    public void PreviewPlaysItselfTwiceAsFastWhenDoubledScoringNothingAndTheNextRunIsNormal()
     {
-        string s = new Play().Do(H + "0 Preview", "show");
+        Play p = new Play();
+        string s = p.Do(H + "0 Preview", "show");
         Assert.Contains(G + "scoreText: Preview", s);
         Assert.Contains(G + "currentSpeedText: Speed x9.9", s);
         Assert.Contains("nameSongBottom: Song: Hold My Hand", s);
-        Assert.Contains("Tile0: tile 2,-0.2", s);
+        Assert.Contains("Tile1: tile " + N[1] + ",0.8", s);
+        s = p.Do(M + " increaseSpeed", "GameController tap 0", "GameController tap 1", "GameController tap 2", "GameController tap 3", "wait 3", "show");
+        Assert.Contains(G + "scoreText: Preview", s);
+        Assert.DoesNotContain("Tile", s);
+        Assert.DoesNotContain(R, s);
+        Assert.Equal(0, GameStatic.getHighScore(HMH));
+        Assert.Contains("Tile1: tile 0,0.46", p.Do(M + " showMainMenu", H + "0 Play", Tap(0), "wait 0.5", "show"));
     }
 
     [Fact]
