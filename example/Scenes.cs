@@ -33,7 +33,7 @@ public static class Scenes
         Under(list, "searchComponent", "searchInputField", "toggleSearchSong", "toggleSearchSinger");
         Fill(home);
         Fill(list);
-        list.textNoticeSongPrefab.songNameTxt.text = "Get 2 stars on the song above to unlock the next";
+        list.textNoticeSongPrefab.songNameTxt.text = "Get enough stars on the song above to unlock the next";
         list.searchInputField.onValueChanged.AddListener(v => list.searchSongValueChange());
         list.toggleSearchSong.isOn = list.toggleSearchSinger.isOn = true;
         list.toggleSearchSong.onValueChanged.AddListener(v => list.onToggleSearchBySongName());
@@ -47,13 +47,11 @@ public static class Scenes
         m.allSongView = list.transform.parent.gameObject;
         Under(m, "mainMenu", "favouriteView", "chartView", "tabHome", "tabAllSongs", "tabFavoriteSongs", "tabChart",
             "musicSettingText", "soundSettingText", "numberBallText", "numberDiamondText");
-        Under(m, "gameUIContainer", "scoreText", "scoreAnim", "currentSpeedText", "btnPause", "previewSettingSpeed", "bottomInfo");
+        Under(m, "gameUIContainer", "scoreText", "scoreAnim", "currentSpeedText", "btnPause", "previewSettingSpeed", "bottomInfo", "gameResult");
         Under(m, "bottomInfo", "nameSongBottom", "highScoreBottom");
         Under(m, "playerCoinUI", "playerCoinText", "playerCoinAnim");
         Under(m, "unlockSongScreen", "unlockSongUI");
         Fill(m);
-        m.musicSettingText.text = "Music: " + (GameStatic.isMusicEnale() ? "On" : "Off");
-        m.soundSettingText.text = "Sound: " + (GameStatic.isSoundEnale() ? "On" : "Off");
         Text(m.discountPopup, "message", "Remove ads and unlock all songs");
         // Tab labels show their object's name; buttons served by the look and scene helpers.
         menu.AddComponent<StringUtils>().tranlateText = new[] { Text(m.tabHome.gameObject, "Home"),
@@ -76,6 +74,7 @@ public static class Scenes
         tutorial.descriptions = new[] { "Tap the black tiles", "Don't miss a tile", "Don't tap a white tile" };
         StoreController store = Add<StoreController>("Store", cv);
         store.ballStorePrefab = Prefab("ballStorePrefab", typeof(BallInfo));
+        Text(store.ballStorePrefab.GetComponent<BallInfo>().selectedMark, "text", "Selected");
         store.ballsSprite = new Sprite[7];
         store.ballsPrice = new[] { 0, 100, 200, 300, 500, 800, 1000 };
         store.ballsColor = new[] { Color.white, Color.red, Color.green, Color.blue, Color.gray, Color.black, Color.clear };
@@ -98,7 +97,7 @@ public static class Scenes
             Fill(c);
 
         // Hidden at launch: dialogs, popups and the game's own screen.
-        foreach (GameObject go in new[] { m.favouriteView, m.chartView, m.gameUIContainer, m.previewSettingSpeed,
+        foreach (GameObject go in new[] { m.favouriteView, m.chartView, m.gameUIContainer, m.mainMenuBack, m.previewSettingSpeed,
             m.unlockSongScreen, m.discountPopup, m.warningPopup, m.gameResult.resultScreen, m.gameResult.revivalDialog,
             rate.container, banned.container, update.container, tutorial.gameObject, store.gameObject, toast.toastText.gameObject })
             go.SetActive(false);

@@ -71,6 +71,8 @@ public class MainUI : MonoBehaviour
     {
         updatePlayerCoin(GameStatic.ins.getPlayerCoin(), false);
         selectView(GameStatic.ins.getCurrentTabView());
+        musicSettingText.text = GameStatic.isMusicEnale() ? "Music: On" : "Music: Off";
+        soundSettingText.text = GameStatic.isSoundEnale() ? "Sound: On" : "Sound: Off";
 
         // The chart tab stays hidden until the game has been played more than once.
         if (UserLocalData.getNumberTimePlayGame() <= 1) {

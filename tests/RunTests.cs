@@ -7,9 +7,9 @@ using static Play;
 
 public class RunTests
 {
-    const string HMH = "michael-jackson_hold-my-hand", G = M + "/gameUIContainer/", R = M + "/gameResult/",
-        Dlg = R + "revivalDialog/", Res = R + "resultScreen/", Revive = M + "/gameResult showAdsRewardToRevival";
-    static readonly int[] N = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Level", HMH + ".json")))["notes"].AsArray().Select(n => (int)n).ToArray();
+    const string HMH = "michael-jackson_hold-my-hand", G = M + "/gameUIContainer/", R = G + "gameResult/",
+        Dlg = R + "revivalDialog/", Res = R + "resultScreen/", Revive = G + "gameResult showAdsRewardToRevival";
+    internal static readonly int[] N = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Level", HMH + ".json")))["notes"].AsArray().Select(n => (int)n).ToArray();
 
     // Taps notes [from, to) of Hold My Hand in their columns; Wrong(i) taps beside note i.
     static string[] Taps(int from, int to) => Enumerable.Range(from, to - from).Select(Tap).ToArray();
@@ -91,6 +91,7 @@ public class RunTests
         Assert.Contains(Res + "speedText: x1.2", s);
         Assert.Equal(2, Stars(Res + "star"));
         Assert.True(On("Canvas/RatePopup/container"));
+        Assert.DoesNotContain(Res, p.Do(M + " showMainMenu", "show"));
         p = Run();
         p.Do(Taps(0, 21));
         UnityEngine.Random.InitState(1);
@@ -121,7 +122,9 @@ public class RunTests
     [Fact]
     public void MainMenuPausesTheRunAndContinueResumesIt()
     {
-        Play p = Run();
+        Play p = new Play();
+        Assert.False(On(M + "/mainMenuBack"));
+        p.Do(H + "0 Play");
         Assert.Contains("Tile1: tile 0,0.98", p.Do(Tap(0), "show"));
         string s = p.Do(M + " showMainMenu", "wait 3", "show");
         Assert.DoesNotContain(G, s);

@@ -119,8 +119,8 @@ public class ScreenTests
         Assert.Equal(GameConfig.mainColor, F(M + "/mainMenu/background").GetComponent<Image>().color);
         Assert.Contains(M + "/mainMenu/tabAllSongs/All Songs: All Songs", p.Show());
         Assert.Equal("listAvatar1 listAvatar0", SongDiscAvatar.ins.getAvatar("adele_hello").name + " " + SongDiscAvatar.ins.getAvatar("x").name);
-        p.Do(M + "/gameResult showGameResult Song 10 5 1 10");
-        Assert.Equal(new[] { true, false }, new[] { 0, 1 }.Select(i => F(M + "/gameResult/resultScreen/effectStar" + i).GetComponent<ParticleSystem>().isPlaying));
+        p.Do(H + "0 Play", M + "/gameUIContainer/gameResult showGameResult Song 10 5 1 10");
+        Assert.Equal(new[] { true, false }, new[] { 0, 1 }.Select(i => F(M + "/gameUIContainer/gameResult/resultScreen/effectStar" + i).GetComponent<ParticleSystem>().isPlaying));
         NumberRunning n = GameStatic.ins.mainUI.scoreResultNum;
         bool done = false;
         n.isDotFormat = true;

@@ -36,7 +36,7 @@ public class SongListTests
     {
         string s = Go(new Play(), All);
         Has(s, Row + "1/songNameTxt: We Are The World", Row + "2/objOpen/indexTxt: 3",
-            Row + "3/songNameTxt: Get 2 stars", Row + "4/objLock/indexTxtLock: 4", Row + "4/songNameTxt: Man In The Mirror",
+            Row + "3/songNameTxt: Get enough stars", Row + "4/objLock/indexTxtLock: 4", Row + "4/songNameTxt: Man In The Mirror",
             Row + "4/unlockByCoinButton/coinNeedToUnlockText: 100");
         Assert.DoesNotContain(Row + "0/", s);
     }
@@ -72,7 +72,7 @@ public class SongListTests
         Has(s, Row + "0/songNameTxt: Pachelbels Canon");
         Assert.DoesNotContain(Row + "1/", s);
         Assert.DoesNotContain(Row, Go(p, "set " + L + "/searchComponent/toggleSearchSinger false", "wait 1.1"));
-        Has(Go(p, F), Row + "0/songNameTxt: Hold My Hand", Row + "3/songNameTxt: Get 2 stars");
+        Has(Go(p, F), Row + "0/songNameTxt: Hold My Hand", Row + "3/songNameTxt: Get enough stars");
     }
 
     [Fact]
@@ -127,7 +127,7 @@ public class SongListTests
         for (int i = 0; i < 7; i++)
         {
             Has(s, b + i + "/priceText: " + price[i]);
-            Assert.Equal(i == 3, Host.Find(b + i + "/selectedMark").activeSelf);
+            Assert.Equal(i == 3, s.Contains(b + i + "/selectedMark/text: Selected"));
         }
         Has(s, "Canvas/Store/diamondText: 5");
     }
