@@ -40,6 +40,7 @@ public class GameResult : MonoBehaviour
     private int currentRank;
     private int totalRank;
     private float speed;
+    private bool rateDrawn;
     public int totalTimeRemain = 5;
 
     private string rankStr = string.Empty;
@@ -90,8 +91,8 @@ public class GameResult : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses the values stored by showRevivalDialog and the rank set by updateRankText, so
-    /// updateRankText must run before this.
+    /// Uses the values stored by showRevivalDialog and the rank set by updateRankText; a rank
+    /// set later restarts the count.
     /// </summary>
     public void showGameResult()
     {
@@ -102,16 +103,8 @@ public class GameResult : MonoBehaviour
         
         // Speed goes through CommonFunction.getFloat(speed, 0) and is then divided by 10.
         speedText.text = "x" + CommonFunction.getFloat(speed,0)/10f;
-        rankTextRunning.setSuffic("/" + CommonFunction.getNumberDot(totalRank));
-        // The rank counts up from the last rank to the current one over 0.5 s; the rate prompt may
-        // appear only for 2 stars or more.
-        rankTextRunning.startRun(lastRank, currentRank, 0.5f, () =>
-        {
-            if (numStar >= 2)
-            {
-                GameStatic.ins.ratePopup.RandomShow();
-            }
-        });
+        rateDrawn = false;
+        runRank();
 
         showStar();
         resultScreen.SetActive(true);
@@ -139,14 +132,8 @@ public class GameResult : MonoBehaviour
 		resultScreen.SetActive(true);
         
         speedText.text = "x" + CommonFunction.getFloat(speed, 0) / 10f;
-        rankTextRunning.setSuffic("/" + CommonFunction.getNumberDot(totalRank));
-        rankTextRunning.startRun(lastRank, currentRank, 0.5f, () =>
-        {
-            if (numStar >= 2)
-            {
-                GameStatic.ins.ratePopup.RandomShow();
-            }
-        });
+        rateDrawn = false;
+        runRank();
         
         StartCoroutine(StartCoroutineFunction.playFunctionAfterTime(1f, () =>
         {
@@ -192,6 +179,26 @@ public class GameResult : MonoBehaviour
         this.currentRank = currentRank;
         this.lastRank = lastRank;
         this.totalRank = totalRank;
+        // A rank that arrives while the results show counts up again, to this run's rank.
+        if (isShowGameResult())
+            runRank();
+    }
+
+    /// <summary>
+    /// The rank counts up from the last rank to the current one over 0.5 s; the rate prompt may
+    /// follow, once per result, only for 2 stars or more.
+    /// </summary>
+    private void runRank()
+    {
+        rankTextRunning.setSuffic("/" + CommonFunction.getNumberDot(totalRank));
+        rankTextRunning.startRun(lastRank, currentRank, 0.5f, () =>
+        {
+            if (numStar >= 2 && !rateDrawn)
+            {
+                GameStatic.ins.ratePopup.RandomShow();
+            }
+            rateDrawn = true;
+        });
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 using GameSparks.Core;
 using Xunit;
@@ -93,8 +94,11 @@ public class StartTests
     [Fact]
     public void RunEndCountsToServerRank()
     {
-        Play p = new Play().Returning();
+        Play p = new Play(d => d["scores"]["michael-jackson_hold-my-hand"]["seed-chi"] = 30).Returning();
         Assert.Contains("resultScreen/rankTextRunning/text: 4/4", p.Do(Run, "GameController tap 2", "GameController tap 3", "wait 5.6", "show"));
+        p.Do(M + " showMainMenu", Run);
+        p.Do(RunTests.N.Select(n => "GameController tap " + n).ToArray()); // to the last tile: results at once
+        Assert.Contains("resultScreen/rankTextRunning/text: 3/4", p.Do("wait 0.6", "show"));
     }
 
     [Fact]
