@@ -403,6 +403,8 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
         chartWeeklyData = data;
         currentTab = CHART_SONG;
         listSongs.Clear();
+        // The chart has no notice row (see loadListSong).
+        index = 9999;
         if (chartWeeklyData != null)
         {
             List<GSData> list = chartWeeklyData.GetGSDataList("list_songs");

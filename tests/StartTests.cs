@@ -89,6 +89,8 @@ public class StartTests
         Assert.Contains(Row + "0/songNameTxt: Hold My Hand", s);
         Assert.Contains($"timeStartText: From: {mon:dd/MM/yyyy}", s);
         Assert.Contains($"timeEndText: To: {mon.AddDays(7):dd/MM/yyyy}", s);
+        s = new Play().Returning().Returning().Do(M + " selectView 1", M + " selectView 3", "wait 0.1", "show");
+        Assert.Contains(Row + "3/objLock/indexTxtLock: 4", s); // numbered anew after All Songs' notice row
     }
 
     [Fact]
