@@ -208,6 +208,8 @@ public class GSM : MonoBehaviour
         if (response != null && response.ContainsKey("player_Data"))
         {
             userData = SimpleJSON.JSON.Parse(response.GetGSData("player_Data").JSON);
+            user = new GSRequestData();
+            filterUserInfoFromServer(response.GetGSData("player_Data"));
         }
 		
 		if(userData[playerIDText] == null)

@@ -122,10 +122,11 @@ public class StartTests
     public void GsmServerCallsReachServerAndHandleAnswers()
     {
         Play p = new Play().Returning();
-        GSM.user = new GSRequestData().AddNumber("a", 1).AddNumber("trophies", 5);
-        Assert.Equal("{\"a\":1}", GSM.instance.getUploadUserObj().JSON);
+        Assert.Contains("\"playerID\":\"" + GSM.instance.playerID, GSM.instance.getUploadUserObj().JSON); // the login's player data
         Assert.Null(GSM.instance.getUploadUserObj());
         GSM.increaseData("a");
+        GSM.increaseData("a");
+        GSM.increaseData("trophies"); // never uploaded
         Assert.Equal("{\"a\":2}", GSM.instance.getUploadUserObj().JSON);
         int n = 0;
         Action<bool> ok = r => n += r ? 1 : 0;
