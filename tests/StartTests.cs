@@ -74,7 +74,10 @@ public class StartTests
     [Fact]
     public void CoinsSetByServerShowAfterLogin()
     {
-        Assert.Contains(Coins + "777", new Play(device: "coin-device").Returning().Show());
+        Play p = new Play(device: "coin-device").Returning();
+        Assert.Contains(Coins + "777", p.Show());
+        Assert.Contains(Coins + "677", p.Do(M + " selectView 1", Row + "4 unlockByCoin", "show"));
+        Assert.Contains(Coins + "677", p.Launch().Show()); // the server sends its coins once
     }
 
     [Fact]

@@ -64,10 +64,13 @@ namespace GameSparks.Core
                 ["is_banned"] = (data["banned"]?.AsArray() ?? new JsonArray()).Any(b => (string)b == name) ? 1 : 0,
                 ["playerID"] = response.UserId,
             };
-            // Only what the data holds: list_ads, list_song_version, per-user coin values.
+            // Only what the data holds: list_ads, list_song_version, per-user coin values. The coin
+            // update is sent once: its flag is then cleared in the state.
+            JsonObject me = obj(users, name);
             foreach ((string key, JsonNode value) in new[] { ("list_ads", data["ads"]), ("list_song_version", data["list_song_version"]),
-                ("need_update_player_coin", seeded?["need_update_player_coin"]), ("player_coin", seeded?["player_coin"]) })
+                ("need_update_player_coin", me["need_update_player_coin"] ?? seeded?["need_update_player_coin"]), ("player_coin", seeded?["player_coin"]) })
                 if (value != null) player[key] = value.DeepClone();
+            if (player.ContainsKey("need_update_player_coin")) me["need_update_player_coin"] = 0;
             script = new JsonObject { ["player_Data"] = player };
             if (data["config"] != null) script["config"] = data["config"].DeepClone();
             return null;
