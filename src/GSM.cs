@@ -202,7 +202,7 @@ public class GSM : MonoBehaviour
 
         if (userData == null)
         {
-            userData = new SimpleJSON.JSONNode() as JSONNode;
+            userData = new SimpleJSON.JSONClass();
         }
 
         if (response != null && response.ContainsKey("player_Data"))
@@ -469,6 +469,10 @@ public class GSM : MonoBehaviour
             else
             {
                 Debug.Log("Error while change user name....");
+                if (callback != null)
+                {
+                    callback(false);
+                }
             }
         });
     }
@@ -521,6 +525,10 @@ public class GSM : MonoBehaviour
             else
             {
                 Debug.Log("Error while change user name....");
+                if (callback != null)
+                {
+                    callback(false);
+                }
             }
         });
     }
@@ -543,6 +551,11 @@ public class GSM : MonoBehaviour
             else
             {
                 CustomDebug.Log("Error while request");
+                // An error answers as the server's own failure does: result false.
+                if (callback != null)
+                {
+                    callback(new GSRequestData().AddBoolean("result", false));
+                }
             }
         });
     }
@@ -567,6 +580,10 @@ public class GSM : MonoBehaviour
             else
             {
                 CustomDebug.Log("Error while update player data....");
+                if (callback != null)
+                {
+                    callback(false);
+                }
             }
         });
     }
@@ -712,6 +729,10 @@ public class GSM : MonoBehaviour
             else
             {
                 Debug.Log("Error while change user name....");                
+                if (callback != null)
+                {
+                    callback(false);
+                }
             }
         });
     }
@@ -747,6 +768,10 @@ public class GSM : MonoBehaviour
             else
             {
                 Debug.Log("Error while change user name....");
+                if (callback != null)
+                {
+                    callback(false);
+                }
             }
         });
     }

@@ -89,6 +89,9 @@ public class SongListTests
         s = Go(p, M + " showMainMenu", "wait 1.5", end, Row + "478 unlockByCoin", Row + "478 Play", "wait 1");
         Has(s, "Toast: Download fail, please check your network and try again!");
         Assert.DoesNotContain("nameSongBottom", s);
+        p.Do(M + " showMainMenu", "wait 1.5", end, Row + "479 unlockByCoin");
+        p.Offline = true; // the server answers every request with an error
+        Has(Go(p.Launch(21), All, "wait 1.5", end, Row + "479 Play"), "Toast: Download fail, please check");
     }
 
     [Fact]
