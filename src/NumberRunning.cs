@@ -89,7 +89,8 @@ public class NumberRunning : MonoBehaviour
         }
 
         _isRunning = true;
-        _callback = cb;
+        // Equal values call back here at once; the next Update only shows numTo.
+        _callback = _offset == 0 ? null : cb;
 
         if (_offset == 0 && cb != null)
         {

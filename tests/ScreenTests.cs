@@ -129,6 +129,10 @@ public class ScreenTests
         Assert.False(done);
         Assert.Contains(M + "/scoreResultNum/text: 1,500", p.Do("wait 0.4", "show"));
         Assert.True(done);
+        int calls = 0;
+        n.startRun(7, 7, 0.5f, () => calls++);
+        Assert.Contains(M + "/scoreResultNum/text: 7", p.Do("wait 0.1", "show"));
+        Assert.Equal(1, calls);
         Transform disc = F(M + "/mainMenu/disc").transform;
         bool moved = false, back = false;
         for (int i = 0; i < 80 && !back; i++)
