@@ -150,11 +150,13 @@ public class SongUI : EnhancedScrollerCellView
         {
             GameSounds.ins.playButtonClick();
             Debug.Log("Downloading song...");
-            GSM.RQGetNewSongData(songID, result =>
+            // The row may show another song by the time the download ends.
+            string id = songID;
+            GSM.RQGetNewSongData(id, result =>
             {
                 if (result)
                 {
-                    GameStatic.ins.mainUI.loadNewGame(songID,true);
+                    GameStatic.ins.mainUI.loadNewGame(id,true);
                 }
                 else
                 {
@@ -178,11 +180,13 @@ public class SongUI : EnhancedScrollerCellView
         {
             GameSounds.ins.playButtonClick();
             Debug.Log("Downloading song...");
-            GSM.RQGetNewSongData(songID, result =>
+            // The row may show another song by the time the download ends.
+            string id = songID;
+            GSM.RQGetNewSongData(id, result =>
             {
                 if (result)
                 {
-                    GameStatic.ins.mainUI.loadNewGameForPreviewMode(songID);
+                    GameStatic.ins.mainUI.loadNewGameForPreviewMode(id);
                 }
                 else
                 {
@@ -261,11 +265,12 @@ public class SongUI : EnhancedScrollerCellView
                 }
                 else
                 {
-                    GSM.RQGetNewSongData(songID, result =>
+                    string id = songID;
+                    GSM.RQGetNewSongData(id, result =>
                     {
                         if (result)
                         {
-                            GameStatic.ins.mainUI.loadNewGame(songID,false);
+                            GameStatic.ins.mainUI.loadNewGame(id,false);
                         }
                         else
                         {
@@ -304,11 +309,12 @@ public class SongUI : EnhancedScrollerCellView
                     }
                     else
                     {
-                        GSM.RQGetNewSongData(songID, result =>
+                        string id = songID;
+                        GSM.RQGetNewSongData(id, result =>
                         {
                             if (result)
                             {
-                                GameStatic.ins.mainUI.loadNewGame(songID,false);
+                                GameStatic.ins.mainUI.loadNewGame(id,false);
                             }
                             else
                             {
