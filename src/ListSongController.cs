@@ -445,6 +445,7 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
         {
             // listSongs was already cleared, so a failed load shows an empty chart.
             listSongStatus.text = "Load list song chart fail, please try again later!";
+            listSongStatus.gameObject.SetActive(true);
         }
         scroller.Delegate = this;
         scroller.SetPositionZ(220);

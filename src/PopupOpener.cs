@@ -12,7 +12,7 @@ public class PopupOpener : MonoBehaviour {
 	// Use this for initialization
 	protected void Start () {
 		// Finds the canvas by object name "Canvas"; this is null if no such object exists.
-		m_canvas = GameObject.Find("Canvas").GetComponent<Canvas>();
+		m_canvas = GameObject.Find("Canvas")?.GetComponent<Canvas>();
 	}
 
 	public virtual void OpenPopup(GameObject popup = null){

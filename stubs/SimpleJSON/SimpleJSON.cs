@@ -9,7 +9,7 @@ using System.Text.Json;
 
 namespace SimpleJSON
 {
-    // A JSON value. A plain JSONNode (GSM makes one) acts as an empty object that keys can be set on.
+    // A JSON value. A plain JSONNode acts as an empty object that keys can be set on.
     public class JSONNode
     {
         internal OrderedDictionary<string, JSONNode> fields;
