@@ -190,7 +190,7 @@ public class GameResult : MonoBehaviour
     /// </summary>
     private void runRank()
     {
-        rankTextRunning.setSuffic("/" + CommonFunction.getNumberDot(totalRank));
+        rankTextRunning.setSuffix("/" + CommonFunction.getNumberDot(totalRank));
         rankTextRunning.startRun(lastRank, currentRank, 0.5f, () =>
         {
             if (numStar >= 2 && !rateDrawn)

@@ -18,8 +18,8 @@ public class GameSounds : MonoBehaviour
 
     void Start()
     {
-        setMusic(GameStatic.isMusicEnale());
-        setSound(GameStatic.isSoundEnale());
+        setMusic(GameStatic.isMusicEnable());
+        setSound(GameStatic.isSoundEnable());
         playMenuMusic();
     }
 

@@ -71,9 +71,9 @@ public class GameStatic : MonoBehaviour
             PlayerPrefs.SetInt("high_score_star_" + songID, star);
     }
 
-    public static bool isMusicEnale() { return PlayerPrefs.GetInt("music_setting", 1) == 1; }
+    public static bool isMusicEnable() { return PlayerPrefs.GetInt("music_setting", 1) == 1; }
     public static void saveMusicSetting(bool enable) { PlayerPrefs.SetInt("music_setting", enable ? 1 : 0); }
-    public static bool isSoundEnale() { return PlayerPrefs.GetInt("sound_setting", 1) == 1; }
+    public static bool isSoundEnable() { return PlayerPrefs.GetInt("sound_setting", 1) == 1; }
     public static void saveSoundSetting(bool enable) { PlayerPrefs.SetInt("sound_setting", enable ? 1 : 0); }
     public static void setTutorial(int value) { PlayerPrefs.SetInt("tutorial", value); }
     public static int getBallSelected() { return PlayerPrefs.GetInt("ball_selected", 0); }

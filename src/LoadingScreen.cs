@@ -8,7 +8,7 @@ public class LoadingScreen : MonoBehaviour
     public Text percentText;
     private AsyncOperation loading;
     private float timeLoading;
-    private float StartWitdh=76.86f;
+    private float StartWidth=76.86f;
     private float EndWidth = 634.32f;
 	// Use this for initialization
 	void Start ()
@@ -32,7 +32,7 @@ public class LoadingScreen : MonoBehaviour
     {
         // Width grows linearly with progress, e.g. progress 0.5 gives 76.86 + 0.5 × 557.46 =
         // 355.59.
-        fill.rectTransform.sizeDelta = new Vector2(StartWitdh+loading.progress * (EndWidth-StartWitdh), fill.rectTransform.sizeDelta.y);
+        fill.rectTransform.sizeDelta = new Vector2(StartWidth+loading.progress * (EndWidth-StartWidth), fill.rectTransform.sizeDelta.y);
         if (percentText != null)
         {
             percentText.text = "Loading songs..." + ((int)(loading.progress * 100)).ToString() + "%";

@@ -71,8 +71,8 @@ public class MainUI : MonoBehaviour
     {
         updatePlayerCoin(GameStatic.ins.getPlayerCoin(), false);
         selectView(GameStatic.ins.getCurrentTabView());
-        musicSettingText.text = GameStatic.isMusicEnale() ? "Music: On" : "Music: Off";
-        soundSettingText.text = GameStatic.isSoundEnale() ? "Sound: On" : "Sound: Off";
+        musicSettingText.text = GameStatic.isMusicEnable() ? "Music: On" : "Music: Off";
+        soundSettingText.text = GameStatic.isSoundEnable() ? "Sound: On" : "Sound: Off";
 
         // The chart tab stays hidden until the game has been played more than once.
         if (UserLocalData.getNumberTimePlayGame() <= 1) {
@@ -330,14 +330,14 @@ public class MainUI : MonoBehaviour
 
     public void toggleMusicSetting() {
         // Flips the saved setting rather than the label text, so the label always follows storage.
-        bool en = !GameStatic.isMusicEnale();
+        bool en = !GameStatic.isMusicEnable();
         GameStatic.saveMusicSetting(en);
         musicSettingText.text = en ? "Music: On" : "Music: Off";
         GameSounds.ins.setMusic(en);
     }
 
     public void toggleSoundSetting() {
-        bool en = !GameStatic.isSoundEnale();
+        bool en = !GameStatic.isSoundEnable();
         GameStatic.saveSoundSetting(en);
         soundSettingText.text = en ? "Sound: On" : "Sound: Off";
         GameSounds.ins.setSound(en);

@@ -107,7 +107,7 @@ public class NumberRunning : MonoBehaviour
     {
         prefix = txt;
     }
-    public void setSuffic(string txt)
+    public void setSuffix(string txt)
     {
         suffix = txt;
     }
