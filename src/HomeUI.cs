@@ -168,7 +168,7 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
                 // Recently unlocked rows are always drawn as unlocked with no ads left.
                 lastUnlockSong.SetInfo("" + data.data["index"].AsInt, (string)data.data["song_name"],
                                          (string)data.data["singer"], numberStar,
-                                                               songId, 0, favouriteSong, true, 3);
+                                                               songId, 0, favouriteSong, true, GameConfig.NUMBER_ADS_TO_UNLOCK_SONG);
                 lastUnlockSong.setSongState("just_unlock");
                 return lastUnlockSong;
             case "new_song":

@@ -192,8 +192,8 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
         {
             GameStatic.ins.setSongStatus(item.id, 1);
         }
-        // Tab 1 is ALL_SONGS, and the list jumps to just before the first locked song.
-        loadListSong(1, true);
+        // The list jumps to just before the first locked song.
+        loadListSong(ALL_SONGS, true);
 
     }
 
@@ -324,7 +324,7 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
                     int starOfLock = GameStatic.getHighScoreStar(song.id);
                     // Uses a fixed 3 ads per song. Example: 1 ad watched leaves 2, and at 3 or
                     // more the song no longer qualifies for the notice.
-                    int numberAdsLock = 3 - GameStatic.ins.getNumberAdsOfSong(song.id);
+                    int numberAdsLock = GameConfig.NUMBER_ADS_TO_UNLOCK_SONG - GameStatic.ins.getNumberAdsOfSong(song.id);
                     bool isUnlock = GameStatic.ins.isSongUnlock(song.id);                    
                     // A notice goes before the first song that meets all of these: locked, under 2
                     // stars, still needing ads, and with the previous song also under 2 stars.

@@ -134,7 +134,7 @@ public class MainUI : MonoBehaviour
 
         // Fewer than 2 revivals so far offers the revival dialog; otherwise the final result is
         // shown. loadNewGame resets the count.
-        if (GameStatic.ins.numberRevival < 2) {
+        if (GameStatic.ins.numberRevival < GameConfig.NUMBER_REVIVAL_TIME) {
             gameResult.showRevivalDialog(song, score, GameStatic.getHighScore(songId), star, speed);
         } else {
             gameResult.showGameResult(song, score, GameStatic.getHighScore(songId), star, speed);
@@ -394,7 +394,7 @@ public class MainUI : MonoBehaviour
             tabAllSongs.setActive(true);
             tabFavoriteSongs.setActive(false);
             tabChart.setActive(false);
-            listSongController.loadListSong(1, true);
+            listSongController.loadListSong(ListSongController.ALL_SONGS, true);
 
         } else if (view == FAVOURITE_VIEW) {
             homeView.SetActive(false);
@@ -404,7 +404,7 @@ public class MainUI : MonoBehaviour
             tabAllSongs.setActive(false);
             tabFavoriteSongs.setActive(true);
             tabChart.setActive(false);
-            listSongController.loadListSong(2, true);
+            listSongController.loadListSong(ListSongController.FAVOURITE_SONGS, true);
 
         } else if (view == CHART_VIEW) {
             homeView.SetActive(false);

@@ -337,13 +337,13 @@ public class SongUI : EnhancedScrollerCellView
     /// </summary>
     public void unlockByCoin()
     {
-        if (GameStatic.ins.getPlayerCoin() < 100)
+        if (GameStatic.ins.getPlayerCoin() < GameConfig.NUMBER_COIN_UNLOCK_PER_SONG)
         {
             ToastManager.showToast("Not enough coin to unlock this song!", false);
         }
         else
         {
-            var newCoin = GameStatic.ins.getPlayerCoin() - 100;
+            var newCoin = GameStatic.ins.getPlayerCoin() - GameConfig.NUMBER_COIN_UNLOCK_PER_SONG;
             GameStatic.ins.mainUI.updatePlayerCoin(newCoin);
             GameStatic.ins.setPlayerCoin(newCoin);
 
@@ -369,7 +369,7 @@ public class SongUI : EnhancedScrollerCellView
         {
             //lock status
             playButton.SetActive(false);
-            if (GameStatic.ins.getPlayerCoin() < 100)
+            if (GameStatic.ins.getPlayerCoin() < GameConfig.NUMBER_COIN_UNLOCK_PER_SONG)
             {
                 unlockButton.SetActive(true);
                 unlockByCoinButton.SetActive(false);
@@ -385,7 +385,7 @@ public class SongUI : EnhancedScrollerCellView
             objOpen.SetActive(false);
             numAdsRemainText.text = "x" + numAds;
             // Shows the same fixed 100 that unlockByCoin charges.
-            coinNeedToUnlockText.text = string.Empty + 100;
+            coinNeedToUnlockText.text = string.Empty + GameConfig.NUMBER_COIN_UNLOCK_PER_SONG;
 
             mainBackground.color = backgroundColor[0];
             guildText.text = string.Empty;
