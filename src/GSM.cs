@@ -225,7 +225,7 @@ public class GSM : MonoBehaviour
 
         
 
-        playerID = (string)(userData[playerIDText]);
+        playerID = userData[playerIDText];
 
         isLogin = true;
     }
@@ -510,7 +510,6 @@ public class GSM : MonoBehaviour
         new GameSparks.Api.Requests.LogEventRequest().SetEventKey(GSM.user_data_request)
          .SetEventAttribute("data", resData)
          .SetMaxResponseTimeInMillis(NETWORK_TIMEOUT)
-         .SetMaxResponseTimeInMillis(NETWORK_TIMEOUT)
         .Send((response) =>
         {
             if (!response.HasErrors)
@@ -539,7 +538,6 @@ public class GSM : MonoBehaviour
         new GameSparks.Api.Requests.LogEventRequest().SetEventKey(GSM.user_data_request)
          .SetEventAttribute("data", gsData)
          .SetMaxResponseTimeInMillis(NETWORK_TIMEOUT)
-         .SetMaxResponseTimeInMillis(NETWORK_TIMEOUT)
         .Send((response) => {
             if (!response.HasErrors)
             {
@@ -566,7 +564,6 @@ public class GSM : MonoBehaviour
 
         new GameSparks.Api.Requests.LogEventRequest().SetEventKey(GSM.user_data_request)
          .SetEventAttribute("data", gsData)
-         .SetMaxResponseTimeInMillis(NETWORK_TIMEOUT)
          .SetMaxResponseTimeInMillis(NETWORK_TIMEOUT)
         .Send((response) => {
             if (!response.HasErrors)

@@ -52,8 +52,7 @@ public class GameResult : MonoBehaviour
         if (timeRemain > 0)
         {
             timeRemain -= Time.deltaTime;
-            var fill = timeRemain / totalTimeRemain;
-            timeImage.fillAmount = fill;
+            timeImage.fillAmount = timeRemain / totalTimeRemain;
         }
     }
 
@@ -75,9 +74,9 @@ public class GameResult : MonoBehaviour
 
         dialogCurrentScoreText.text = string.Empty + currentScore;
         dialogHighScoreText.text = "Best score: " + highScore;
-        dialogStar1.SetActive(numStar >= 1 ? true : false);
-        dialogStar2.SetActive(numStar >= 2 ? true : false);
-        dialogStar3.SetActive(numStar >= 3 ? true : false);
+        dialogStar1.SetActive(numStar >= 1);
+        dialogStar2.SetActive(numStar >= 2);
+        dialogStar3.SetActive(numStar >= 3);
 
         // When the countdown ends without a revival, the dialog closes and the stored results are
         // shown.

@@ -121,9 +121,8 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
 
     public EnhancedUI.EnhancedScroller.EnhancedScrollerCellView GetCellView(EnhancedUI.EnhancedScroller.EnhancedScroller scroller, int dataIndex, int cellIndex)
     {
-        var data = ((CellData)listComponents[dataIndex]);
-        var t = data.type;
-        switch (t) {
+        var data = (CellData)listComponents[dataIndex];
+        switch (data.type) {
             case "main_song":
                 // The main row always binds to the last played song, read when the row is drawn.
                 SongUI mainSongUI = scroller.GetCellView(mainSongPrefab) as SongUI;
@@ -139,7 +138,7 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
             case "normal_song":
                 SongUI normalSong = scroller.GetCellView(songPrefab) as SongUI;
 
-                string songID = (string)data.data["song_id"];
+                string songID = data.data["song_id"];
                 int starNumber = GameStatic.getHighScoreStar(songID);
                 int numberAdsNeedToUnLock = GameStatic.ins.getNumberAdsNeedToUnLock(GameStatic.ins.getTotalNumberSongUnlock());
                 // is_unlock was captured when the list was built, while isSongUnlock below reads
@@ -150,8 +149,8 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
                 bool isaUnlock = GameStatic.ins.isSongUnlock(songID);
 
 
-                normalSong.SetInfo("" + data.data["index"].AsInt, (string)data.data["song_name"],
-                                   (string)data.data["singer"], starNumber,
+                normalSong.SetInfo("" + data.data["index"].AsInt, data.data["song_name"],
+                                   data.data["singer"], starNumber,
                                    songID, numberAdsLeft, favourite, isaUnlock, 
                                    numberAdsNeedToUnLock);
                 return normalSong;
@@ -159,15 +158,15 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
             case "last_song_unlock":
                 SongUI lastUnlockSong = scroller.GetCellView(songPrefab) as SongUI;
 
-                string songId = (string)data.data["song_id"];
+                string songId = data.data["song_id"];
                 int numberStar = GameStatic.getHighScoreStar(songId);
 
 
                 bool favouriteSong = GameStatic.ins.isFavoriteSong(songId);
 
                 // Recently unlocked rows are always drawn as unlocked with no ads left.
-                lastUnlockSong.SetInfo("" + data.data["index"].AsInt, (string)data.data["song_name"],
-                                         (string)data.data["singer"], numberStar,
+                lastUnlockSong.SetInfo("" + data.data["index"].AsInt, data.data["song_name"],
+                                         data.data["singer"], numberStar,
                                                                songId, 0, favouriteSong, true, GameConfig.NUMBER_ADS_TO_UNLOCK_SONG);
                 lastUnlockSong.setSongState("just_unlock");
                 return lastUnlockSong;
@@ -176,15 +175,15 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
 
                 // New-song rows read the keys returned by getSongInfo ("singer_name",
                 // "num_ads_unlock"), not the ones built in Start.
-                string sid = (string)data.data["song_id"];
+                string sid = data.data["song_id"];
                 int numberStar_ = GameStatic.getHighScoreStar(sid);
                 int numberNeedToUnlock = data.data["num_ads_unlock"].AsInt - GameStatic.ins.getNumberAdsOfSong(sid);
 
                 bool favouriteThisSong = GameStatic.ins.isFavoriteSong(sid);
                 bool hasUnlock = GameStatic.ins.isSongUnlock(sid);
 
-                newSong.SetInfo("" + data.data["index"].AsInt, (string)data.data["song_name"],
-                                         (string)data.data["singer_name"], numberStar_,
+                newSong.SetInfo("" + data.data["index"].AsInt, data.data["song_name"],
+                                         data.data["singer_name"], numberStar_,
                                                       sid, numberNeedToUnlock, favouriteThisSong, hasUnlock,
                                                       data.data["num_ads_unlock"].AsInt);
                 newSong.setSongState("new_song");
@@ -206,7 +205,7 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
     }
     public float GetCellViewSize(EnhancedUI.EnhancedScroller.EnhancedScroller scroller, int dataIndex)
     {
-        var data = ((CellData)listComponents[dataIndex]);
+        var data = (CellData)listComponents[dataIndex];
         return data.height;
     }
 

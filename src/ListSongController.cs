@@ -344,7 +344,7 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
             {
                 JSONClass song = GameStatic.ins.getSongInfo(id);
                 bool isUnlock = GameStatic.ins.isSongUnlock(id);
-                Song songReal = new Song(id, (string)song["song_name"], (string)song["singer_name"], isUnlock);
+                Song songReal = new Song(id, song["song_name"], song["singer_name"], isUnlock);
                 listSongs.Add(songReal);
             }
             // Only this tab sets a jump target; the other tabs jump to row 0 when asked.
@@ -489,8 +489,7 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
         // The notice cell is returned without SetInfo, so it has no number, stars or ads.
         if (item.id.Equals("text_notice"))
         {
-            SongUI cellView1 = scroller.GetCellView(textNoticeSongPrefab) as SongUI;
-            return cellView1;
+            return scroller.GetCellView(textNoticeSongPrefab) as SongUI;
         }
 
         SongUI cellView = scroller.GetCellView(songPrefab) as SongUI;
@@ -505,9 +504,9 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
         // slot. Rows before it show the index plus one, so numbering starts at 1. Example: with
         // the notice at 5, data rows 0 to 4 show 1 to 5 and data row 6 shows 6. With index 9999
         // every row shows dataIndex + 1.
-        int indexPosition = dataIndex >= index ? (dataIndex + 0) : (dataIndex + 1);
+        int indexPosition = dataIndex >= index ? dataIndex : dataIndex + 1;
         bool isSongUnlock = GameStatic.ins.isSongUnlock(item.id);
-        cellView.SetInfo((indexPosition).ToString(), item.songName, item.singer, highScoreStar, item.id, numberAdsOfSong, isFavorite, isSongUnlock, numberAdsNeedUnlock);
+        cellView.SetInfo(indexPosition.ToString(), item.songName, item.singer, highScoreStar, item.id, numberAdsOfSong, isFavorite, isSongUnlock, numberAdsNeedUnlock);
         // Chart rows get the "most_play" state after SetInfo has run.
         if (currentTab == CHART_SONG)
         {

@@ -34,15 +34,10 @@ public class OtherGamesAds : EnhancedScrollerCellView
     public void setInfo(JSONClass ads)
     {
         // A missing url, name or description becomes an empty string; id is read through AsInt.
-        string urlPath = ads["url"] == null ? string.Empty : (string) ads["url"];
         ads_id = ads["id"].AsInt;
-        string img_url = (string) ads["img_url"];
-        string image_id = (string) ads["image_id"];
-        string name = ads["name"] == null ? string.Empty : (string) ads["name"];
-        string des = ads["description"] == null ? string.Empty : (string) ads["description"];
-        nameAds.text = name + string.Empty;
-        desAds.text = des + string.Empty;
+        nameAds.text = ads["name"] == null ? string.Empty : (string) ads["name"];
+        desAds.text = ads["description"] == null ? string.Empty : (string) ads["description"];
 
-        url = urlPath;
+        url = ads["url"] == null ? string.Empty : (string) ads["url"];
     }
 }

@@ -18,7 +18,7 @@ public class PopupOpener : MonoBehaviour {
 	public virtual void OpenPopup(GameObject popup = null){
 
 		if (popup == null) {
-			popup = Instantiate(popupPrefab) as GameObject;
+			popup = Instantiate(popupPrefab);
 		}
 
 		popup.SetActive(true);

@@ -12,8 +12,7 @@ public class SongData : ScriptableObject {
     }
     public void AddSong(string name, string singer, string id) {
         // Song takes the id first, so its argument order differs from AddSong's.
-        Song temp = new Song(id, name, singer, false);
-        listSong.Add(temp);
+        listSong.Add(new Song(id, name, singer, false));
     }
 
 }

@@ -21,19 +21,17 @@ public class StoreController : MonoBehaviour {
 
 	public void loadBallInfo(){
 		for (int i = 0; i < numBall; i++) {
-			GameObject ballSelected= (GameObject)Instantiate(ballStorePrefab);
+			GameObject ballSelected = Instantiate(ballStorePrefab);
 			ballSelected.name = "BallSelected" + i;
 			BallInfo ballInfo = ballSelected.GetComponent<BallInfo> ();
 			// Inside the loop i stays below numBall, so ballsPrice and ballsSprite each need at
 			// least seven entries.
-			ballInfo.setInfo (i, i < numBall ? ballsPrice[i] : ballsPrice[ballsPrice.Length - 1] ,ballsSprite [i % 10], BallInfo.BALL_STATUS.LOCKED);
+			ballInfo.setInfo (i, ballsPrice[i], ballsSprite [i], BallInfo.BALL_STATUS.LOCKED);
 			ballSelected.transform.SetParent (ballContainer.transform);
 		}
 		// Looks the tile up by the name set above, so the saved ball index must be 0 to 6, or Find
 		// returns null.
-		GameObject ballSelected2 = GameObject.Find ("BallSelected" + GameStatic.getBallSelected());
-		BallInfo ballInfo2 = ballSelected2.GetComponent<BallInfo> ();
-		ballInfo2.updateState (BallInfo.BALL_STATUS.SELECTED);
+		GameObject.Find ("BallSelected" + GameStatic.getBallSelected()).GetComponent<BallInfo> ().updateState (BallInfo.BALL_STATUS.SELECTED);
 	}
 
 	public void showSelectedBallMenu(){
