@@ -12,7 +12,7 @@ using SimpleJSON;
 
 public class GSM : MonoBehaviour
 {
-	public delegate void AuthCallback(GSData _authresp2, string userId);
+	public delegate void AuthCallback(GSData response, string userId);
 
 	private const int NETWORK_TIMEOUT = 20000;
 
@@ -137,14 +137,14 @@ public class GSM : MonoBehaviour
 		{
 			Destroy(gameObject);
 		}
-        string GameConfigString = GameStatic.getGameConfig();
-        if (GameConfigString.Equals(string.Empty))
+        string gameConfigString = GameStatic.getGameConfig();
+        if (gameConfigString.Equals(string.Empty))
         {
             CONFIG = new GSRequestData();
         }
 		else
         {
-            CONFIG = new GSRequestData(GameConfigString);
+            CONFIG = new GSRequestData(gameConfigString);
         }
     }
 

@@ -24,13 +24,13 @@ public class GameUpdatePopup : MonoBehaviour
     {
         if (CONFIG != null && CONFIG.ContainsKey("app_version_info"))
         {
-            var versionDATA = CONFIG.GetGSDataList("app_version_info");
+            var versionList = CONFIG.GetGSDataList("app_version_info");
 
-            foreach (var version in versionDATA)
+            foreach (var version in versionList)
             {
-                var versionCode = version.GetString("app_id");
+                var appId = version.GetString("app_id");
 
-                if (versionCode.Equals("com.example.pianotiles.app"))
+                if (appId.Equals("com.example.pianotiles.app"))
                 {
 
                     // .Value throws if app_version is missing for the matched entry.

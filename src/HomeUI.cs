@@ -37,9 +37,9 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
 
         // The rate is a percent. Random.Range(0,100) returns 0 to 99, so 100 always tries the
         // promo and 0 never does. A missing config counts as 100.
-        var numberAds = GSM.CONFIG != null && GSM.CONFIG.ContainsKey("rate_show_custom_ads")
+        var rateShowCustomAds = GSM.CONFIG != null && GSM.CONFIG.ContainsKey("rate_show_custom_ads")
                         ? GSM.CONFIG.GetInt("rate_show_custom_ads").Value : 100;
-        if (UnityEngine.Random.Range(0,100) < numberAds) {
+        if (UnityEngine.Random.Range(0,100) < rateShowCustomAds) {
             JSONClass ads = GameStatic.ins.adsPopup.getAds();
             if (ads != null) {
                 listComponents.Add(new CellData("other_game", 0, 250, ads));
@@ -52,16 +52,16 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
         // 4.
         int songIndex = 0;
         var listNewSongs = GameStatic.ins.getListNewSongs();
-        List<string> randomedNewSong = new List<string>();
+        List<string> randomNewSongs = new List<string>();
         if (listNewSongs.Length > 3) {
             // Keeps drawing until three distinct IDs are picked, so a repeated draw is skipped
             // rather than shown twice.
-            while (randomedNewSong.Count < 3)
+            while (randomNewSongs.Count < 3)
             {
                 int randomIndex = UnityEngine.Random.Range(0, listNewSongs.Length);
-                if (!randomedNewSong.Contains(listNewSongs[randomIndex]))
+                if (!randomNewSongs.Contains(listNewSongs[randomIndex]))
                 {
-                    randomedNewSong.Add(listNewSongs[randomIndex]);
+                    randomNewSongs.Add(listNewSongs[randomIndex]);
                     songIndex++;
                     JSONClass song = GameStatic.ins.getSongInfo(listNewSongs[randomIndex]);
                     song.Add("index", new JSONData(songIndex));
@@ -146,12 +146,12 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
                 int numberAdsLeft = data.data["is_unlock"].AsBool ? 0 : numberAdsNeedToUnLock - GameStatic.ins.getNumberAdsOfSong(songID);
 
                 bool favourite = GameStatic.ins.isFavoriteSong(songID);
-                bool isaUnlock = GameStatic.ins.isSongUnlock(songID);
+                bool isUnlock = GameStatic.ins.isSongUnlock(songID);
 
 
                 normalSong.SetInfo("" + data.data["index"].AsInt, data.data["song_name"],
                                    data.data["singer"], starNumber,
-                                   songID, numberAdsLeft, favourite, isaUnlock, 
+                                   songID, numberAdsLeft, favourite, isUnlock, 
                                    numberAdsNeedToUnLock);
                 return normalSong;
 
@@ -176,14 +176,14 @@ public class HomeUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnhancedScroll
                 // New-song rows read the keys returned by getSongInfo ("singer_name",
                 // "num_ads_unlock"), not the ones built in Start.
                 string sid = data.data["song_id"];
-                int numberStar_ = GameStatic.getHighScoreStar(sid);
+                int numberStarNewSong = GameStatic.getHighScoreStar(sid);
                 int numberNeedToUnlock = data.data["num_ads_unlock"].AsInt - GameStatic.ins.getNumberAdsOfSong(sid);
 
                 bool favouriteThisSong = GameStatic.ins.isFavoriteSong(sid);
                 bool hasUnlock = GameStatic.ins.isSongUnlock(sid);
 
                 newSong.SetInfo("" + data.data["index"].AsInt, data.data["song_name"],
-                                         data.data["singer_name"], numberStar_,
+                                         data.data["singer_name"], numberStarNewSong,
                                                       sid, numberNeedToUnlock, favouriteThisSong, hasUnlock,
                                                       data.data["num_ads_unlock"].AsInt);
                 newSong.setSongState("new_song");

@@ -208,8 +208,8 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
         for (int i = 0; i < listSongIds.Length; i++)
         {
 
-            LevelData td = new LevelData(listSongIds[i]);
-            songData.AddSong(td.songName, td.singer, listSongIds[i]);
+            LevelData levelData = new LevelData(listSongIds[i]);
+            songData.AddSong(levelData.songName, levelData.singer, listSongIds[i]);
         }
 
     }
@@ -276,7 +276,7 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
     /// <summary>
     /// Data index of the notice row in the all-songs tab, or 9999 when there is none.
     /// </summary>
-    int index = 9999;
+    int noticeIndex = 9999;
     public void onToggleSearchBySongName()
     {
         // Clearing the last key forces a full rescan. The cached results were filtered on the
@@ -307,19 +307,19 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
         listSongs.Clear();
         // Reset to the 9999 "no notice" sentinel before rebuilding. GetCellView numbering and
         // GetCellViewSize both read it, and only the ALL_SONGS branch sets it again.
-        index = 9999;
+        noticeIndex = 9999;
         int jumpIndex = 0;
         if (listSongType == ALL_SONGS)
         {
-            // temp stays -1 until the first notice is inserted, so at most one notice row is ever
+            // noticeAt stays -1 until the first notice is inserted, so at most one notice row is ever
             // added.
-            int temp = -1;
+            int noticeAt = -1;
             for (int i = 0; i < songData.listSong.Count; i++)
             {
                 Song song = songData.listSong[i];
                 // The first song never gets a notice, and i > 0 keeps songData.listSong[i-1] in
                 // range.
-                if (temp == -1 && i > 0)
+                if (noticeAt == -1 && i > 0)
                 {
                     int starOfLock = GameStatic.getHighScoreStar(song.id);
                     // Uses a fixed 3 ads per song. Example: 1 ad watched leaves 2, and at 3 or
@@ -331,8 +331,8 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
                     // Nothing was inserted earlier, so i is also the notice row's own data index.
                     if (!isUnlock && starOfLock < 2 && numberAdsLock > 0 && GameStatic.getHighScoreStar(songData.listSong[i-1].id) < 2)
                     {
-                        temp = i;
-                        index = i;
+                        noticeAt = i;
+                        noticeIndex = i;
                         // GetCellView recognises the notice row only by this id.
                         listSongs.Add(new Song("text_notice", String.Empty, String.Empty));
                     }
@@ -404,7 +404,7 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
         currentTab = CHART_SONG;
         listSongs.Clear();
         // The chart has no notice row (see loadListSong).
-        index = 9999;
+        noticeIndex = 9999;
         if (chartWeeklyData != null)
         {
             List<GSData> list = chartWeeklyData.GetGSDataList("list_songs");
@@ -502,9 +502,9 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
         bool isFavorite = GameStatic.ins.isFavoriteSong(item.id);
         // Rows after the notice row show their data index as is, because the notice takes one
         // slot. Rows before it show the index plus one, so numbering starts at 1. Example: with
-        // the notice at 5, data rows 0 to 4 show 1 to 5 and data row 6 shows 6. With index 9999
+        // the notice at 5, data rows 0 to 4 show 1 to 5 and data row 6 shows 6. With noticeIndex 9999
         // every row shows dataIndex + 1.
-        int indexPosition = dataIndex >= index ? dataIndex : dataIndex + 1;
+        int indexPosition = dataIndex >= noticeIndex ? dataIndex : dataIndex + 1;
         bool isSongUnlock = GameStatic.ins.isSongUnlock(item.id);
         cellView.SetInfo(indexPosition.ToString(), item.songName, item.singer, highScoreStar, item.id, numberAdsOfSong, isFavorite, isSongUnlock, numberAdsNeedUnlock);
         // Chart rows get the "most_play" state after SetInfo has run.
@@ -538,7 +538,7 @@ public class ListSongController : MonoBehaviour, IEnhancedScrollerDelegate
         
         // Only the notice row is 200 high; every song row is 250. The 9999 sentinel matches no
         // row, so lists without a notice are all 250.
-        return index == dataIndex ? 200 : 250;
+        return noticeIndex == dataIndex ? 200 : 250;
     }
 
     /// <summary>

@@ -145,10 +145,10 @@ public class MainUI : MonoBehaviour
         GSM.sendHighScore(songId, score, star, (data) => {
             if (data != null) {
 
-                GSData songData = data.GetGSData("data").GetGSData("data");
-                var rank = songData.GetInt("rank").Value;
-                var lastRank = songData.GetInt("last_rank").Value;
-                var totalRank = songData.GetInt("total_rank").Value;
+                GSData rankData = data.GetGSData("data").GetGSData("data");
+                var rank = rankData.GetInt("rank").Value;
+                var lastRank = rankData.GetInt("last_rank").Value;
+                var totalRank = rankData.GetInt("total_rank").Value;
 
                 gameResult.updateRankText(rank, lastRank, totalRank);
             }
