@@ -6,7 +6,7 @@ using GameSparks.Core;
 using Xunit;
 using static Play;
 
-// Jobs 1-6, 11, 16 (rank), 30 and the login rules they rest on.
+// The start and login, the server's popups, songs and coins, the chart, the rank, GSM's other calls.
 public class StartTests
 {
     const string Coins = M + "/playerCoinUI/playerCoinText: ", Run = H + "0 Play";
